@@ -1,3 +1,4 @@
+using Shadow.Hourglass;
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;

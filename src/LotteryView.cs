@@ -1,3 +1,4 @@
+using Shadow.Hourglass;
 public class LotteryView : View<LotteryView>
 {
 	public RotateAnimation luckWheel;
