@@ -27,7 +27,10 @@ public class BeadWheel : MonoBehaviour
     public List<Bead> dangerBeads = new List<Bead>();
 
     public int eliminateCount;
-    public int StarCount;
+    /// <summary>
+    /// Stars reached this round; the first sits in the core from the start.
+    /// </summary>
+    public int StarCount = 1;
 
     public RotateAnimation rotateAnimation;
     public Transform beadContent;

@@ -185,6 +185,17 @@ namespace UnityEngine
             endOfFrame.Clear();
         }
 
+        /// <summary>Ends the running scene at once, as a quit does: every object is destroyed and the loop starts empty.</summary>
+        public static void Reset()
+        {
+            foreach (var g in roots.ToList()) DoDestroy(g);
+            roots.Clear(); live.Clear(); coroutines.Clear(); endOfFrame.Clear(); timed.Clear(); Errors.Clear();
+            Input.Pointer(Vector2.zero, false);
+            pressed = null;
+            Physics2D.Reset();
+            PlayerPrefs.Reload();
+        }
+
         public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
         public static void Wait(float seconds) => Frames((int)Math.Ceiling(seconds * 60 - 1e-4));
 
@@ -416,6 +427,7 @@ namespace UnityEngine
                 return values;
             }
         }
+        internal static void Reload() => values = null;
         static void Save() => File.WriteAllText(loadedFrom, LitJson.JsonMapper.ToJson(values));
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;

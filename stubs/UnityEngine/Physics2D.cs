@@ -75,6 +75,8 @@ namespace UnityEngine
             return pairs.Contains((a, b));
         }
 
+        internal static void Reset() => touching.Clear();
+
         internal static void Step(float dt)
         {
             Pairs(0, 0);
