@@ -63,7 +63,7 @@ public class StarEF : MonoBehaviour
                 
                 // Speed grows with the distance left, so the star slows as it nears and comes
                 // within 0.2 after an eased approach.
-                transform.Translate(direction.normalized * Time.deltaTime * distance * 1.7f);
+                transform.Translate(direction.normalized * Time.deltaTime * distance * 1.7f, Space.World);
             }
             else
             {

@@ -22,6 +22,7 @@ static class Play
     /// </summary>
     public static void Launch(string dir = null, int seed = 7)
     {
+        TJSDK.SetPayAnswer(CallBackManager.PayResult.失败);
         Engine.Reset();
         GameData.Infinites.Clear();
         SelectLevelView.slidePosition = 0;
@@ -37,14 +38,22 @@ static class Play
     }
 
     /// <summary>
-    /// A returning player's level record: stars on levels 1..stars.Length, the level after them open.
+    /// A save folder holding a returning player's level record: stars on levels 1..stars.Length, the
+    /// level after them open.
     /// </summary>
-    public static void SaveStars(params int[] stars)
+    public static string SaveStars(params int[] stars)
     {
-        Directory.CreateDirectory(Data);
+        var dir = Path.Combine(Path.GetTempPath(), "beads-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
         var records = Enumerable.Range(0, 66).Select(i => new System.Collections.Generic.Dictionary<string, object> {
             { "id", i }, { "numStar", i < stars.Length ? stars[i] : 0 }, { "highScore", 0 }, { "locked", i > stars.Length } });
-        File.WriteAllText(Path.Combine(Data, "LevelRecord"), LitJson.JsonMapper.ToJson(records.ToList()));
+        File.WriteAllText(Path.Combine(dir, "LevelRecord"), LitJson.JsonMapper.ToJson(records.ToList()));
+        return dir;
+    }
+
+    public static int[] Stars(int count, int each = 3)
+    {
+        return Enumerable.Repeat(each, count).ToArray();
     }
 
     public static void Click(string name)
@@ -65,6 +74,10 @@ static class Play
 
     public static void EnterLevel(int id)
     {
+        if (View<SelectLevelView>.Current == null)
+        {
+            ToMap();
+        }
         var button = View<SelectLevelView>.Current.GetComponentsInChildren<LevelButton>().First(b => b.id == id);
         button.GetComponent<Button>().onClick.Invoke();
         Engine.Wait(1);
@@ -118,6 +131,39 @@ static class Play
         WaitWheel();
         var target = BeadWheel.Instance.beads.Values.Select(b => CellPos(b.point)).OrderBy(p => p.y).First();
         Tap(target);
+    }
+
+    /// <summary>
+    /// Plays level 1 to the end by shooting at the lowest bead.
+    /// </summary>
+    public static void WinLevel1()
+    {
+        EnterLevel(1);
+        for (int i = 0; i < 40 && !GameControl.Instance.gameOver; i++)
+        {
+            ShootLowest();
+        }
+        Assert.Equal(GameControl.GameOverType.success, GameControl.Instance.gameOverType);
+    }
+
+    /// <summary>
+    /// The free cell of the given ring that is nearest the cannon.
+    /// </summary>
+    public static Point LowestFree(int ring)
+    {
+        var free = new System.Collections.Generic.List<Point>();
+        for (int y = -ring; y <= ring; y++)
+        {
+            for (int x = -2 * ring; x <= 2 * ring; x++)
+            {
+                var p = new Point(x, y);
+                if ((x + y) % 2 == 0 && p.Layer == ring && !BeadWheel.Instance.beads.ContainsKey(p.Key))
+                {
+                    free.Add(p);
+                }
+            }
+        }
+        return free.OrderBy(p => CellPos(p).y).First();
     }
 
     /// <summary>

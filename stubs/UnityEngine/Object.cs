@@ -229,9 +229,11 @@ namespace UnityEngine
             return Div(Quaternion.Inverse(lr) * (p - lp), ls);
         }
 
-        public void Translate(Vector3 v) => position += rotation * v;
+        public void Translate(Vector3 v, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? rotation * v : v;
         public void Rotate(Vector3 euler) => lr = lr * Quaternion.Euler(euler);
     }
+
+    public enum Space { World, Self }
 
     public class RectTransform : Transform
     {
