@@ -190,6 +190,7 @@ namespace UnityEngine
         {
             foreach (var g in roots.ToList()) DoDestroy(g);
             roots.Clear(); live.Clear(); coroutines.Clear(); endOfFrame.Clear(); timed.Clear(); Errors.Clear();
+            Time.time = 0; Time.frameCount = 0; fixedTime = 0;
             Input.Pointer(Vector2.zero, false);
             pressed = null;
             Physics2D.Reset();
