@@ -96,29 +96,12 @@ public class JobTests
         Assert.Empty(Engine.Errors);
     }
 
-    static Point far;
-
-    /// <summary>
-    /// A bead lands at the right wall's reach and the state check that follows each shot ends the round.
-    /// </summary>
-    static void WallLoss()
-    {
-        var local = Quaternion.Euler(0, 0, -BeadWheel.Instance.beadContent.eulerAngles.z) * new Vector3(530, 0, 0);
-        int y = (int)System.Math.Round(local.y / (Bead.CollisionRadius * Mathf.Sqrt(3)));
-        int x = (int)System.Math.Round(local.x / Bead.CollisionRadius);
-        far = new Point(x + (x + y) % 2, y);
-        BeadWheel.Instance.AddBead(far, Bead.BeadType.bubble_1);
-        GameControl.Instance.CheckState();
-        Engine.Wait(3);
-        Assert.Equal(GameControl.GameOverType.wall, GameControl.Instance.gameOverType);
-    }
-
     [Fact]
     public void LosingAtAWallOrOnASkullShowsTheCauseAndOffersReviveAndQuit()
     {
         Play.Launch();
         Play.EnterLevel(1);
-        WallLoss();
+        var far = Play.LoseAtWall();
         Assert.Contains("text=\"豆 豆 撞 到 墙 上 了\"", Play.Screen("GameFailedView"));
         Engine.Wait(2);
         Assert.Equal(Engine.Find("GameFailedView/plate/revive").transform.position, HandTip.Instance.transform.position);
@@ -333,7 +316,7 @@ public class JobTests
         Engine.Wait(1);
         Assert.NotNull(View<SelectLevelView>.Current);
         Play.EnterLevel(1);
-        WallLoss();
+        Play.LoseAtWall();
         Engine.Key(KeyCode.Escape);
         Engine.Wait(1);
         Assert.NotNull(View<SelectLevelView>.Current);

@@ -147,6 +147,22 @@ static class Play
     }
 
     /// <summary>
+    /// A bead lands at the right wall's reach and the state check that follows each shot ends the round.
+    /// </summary>
+    public static Point LoseAtWall()
+    {
+        var local = Quaternion.Euler(0, 0, -BeadWheel.Instance.beadContent.eulerAngles.z) * new Vector3(530, 0, 0);
+        int y = (int)Math.Round(local.y / (Bead.CollisionRadius * Mathf.Sqrt(3)));
+        int x = (int)Math.Round(local.x / Bead.CollisionRadius);
+        var far = new Point(x + (x + y) % 2, y);
+        BeadWheel.Instance.AddBead(far, Bead.BeadType.bubble_1);
+        GameControl.Instance.CheckState();
+        Engine.Wait(3);
+        Assert.Equal(GameControl.GameOverType.wall, GameControl.Instance.gameOverType);
+        return far;
+    }
+
+    /// <summary>
     /// The free cell of the given ring that is nearest the cannon.
     /// </summary>
     public static Point LowestFree(int ring)

@@ -214,6 +214,34 @@ public class GameControlRules
     }
 
     [Fact]
+    public void RevivesAreFreeOnceThenTakeASpinThenOneAdThenAPayment()
+    {
+        Play.Launch();
+        Play.EnterLevel(1);
+        Play.LoseAtWall();
+        GameData.SpinCount = 1;
+        Play.Click("revive");
+        Engine.Wait(2.5f);
+        Assert.Equal(1, GameData.SpinCount);
+        Play.LoseAtWall();
+        Play.Click("revive");
+        Engine.Wait(2.5f);
+        Assert.Equal(0, GameData.SpinCount);
+        Assert.False(GameControl.Instance.gameOver);
+        Play.LoseAtWall();
+        Play.Click("revive");
+        Engine.Wait(2.5f);
+        Assert.Contains("ad: rewarded", Play.Log.ToString());
+        Assert.False(GameControl.Instance.gameOver);
+        Play.LoseAtWall();
+        Play.Click("revive");
+        Engine.Wait(2.5f);
+        Assert.Contains("pay: 1个超级旋转 for 300: 失败", Play.Log.ToString());
+        Assert.True(GameControl.Instance.gameOver);
+        Assert.NotNull(View<GameFailedView>.Current);
+    }
+
+    [Fact]
     public void StarsFollowProgressWhichNeverFalls()
     {
         Play.Launch(Play.SaveStars(1));
