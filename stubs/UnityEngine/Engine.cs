@@ -24,7 +24,7 @@ namespace UnityEngine
 
         /// <summary>Runs after each frame's Update and coroutines (the tween library hooks in here).</summary>
         public static event Action AfterUpdate;
-        /// <summary>Every error logged while running: exceptions thrown by scripts and Debug.LogError.</summary>
+        /// <summary>Every exception a script threw while running (the stand-in logs it and goes on, as Unity does).</summary>
         public static readonly List<string> Errors = new List<string>();
         /// <summary>Pixels per world unit of the camera that shows the 1080 x 1920 screen.</summary>
         public const float PixelsPerUnit = 100;
@@ -85,11 +85,6 @@ namespace UnityEngine
             coroutines.Add(co);
             Step(co);
             return co;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var co in coroutines.Where(c => c.owner == (object)owner)) co.done = true;
         }
 
         static void Step(Coroutine co)
@@ -440,7 +435,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogError(object message) { Engine.Errors.Add(message?.ToString()); Console.Error.WriteLine("error: " + message); }
     }
 }
 

@@ -154,7 +154,6 @@ namespace UnityEngine
     {
         internal bool started;
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class Transform : Component, IEnumerable
@@ -178,7 +177,6 @@ namespace UnityEngine
             list.Insert(Math.Min(Math.Max(i, 0), list.Count), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public int GetSiblingIndex() => parentT != null ? parentT.children.IndexOf(this) : 0;
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {

@@ -40,10 +40,10 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Nothing is drawn, so playing an effect does nothing.</summary>
     public class ParticleSystem : Component
     {
-        public int playCount;
-        public void Play() => playCount++;
+        public void Play() { }
     }
 
     public class Material : Object

@@ -84,9 +84,6 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public abstract class UnityEventBase
     {
         internal List<KeyValuePair<object, string>> persistent = new List<KeyValuePair<object, string>>();
@@ -115,18 +112,12 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        UnityAction listeners;
-        public void AddListener(UnityAction a) => listeners += a;
-        public void RemoveAllListeners() => listeners = null;
-        public void Invoke() { InvokePersistent(new object[0]); listeners?.Invoke(); }
+        public void Invoke() => InvokePersistent(new object[0]);
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        UnityAction<T0> listeners;
-        public void AddListener(UnityAction<T0> a) => listeners += a;
-        public void RemoveAllListeners() => listeners = null;
-        public void Invoke(T0 arg) { InvokePersistent(new object[] { arg }); listeners?.Invoke(arg); }
+        public void Invoke(T0 arg) => InvokePersistent(new object[] { arg });
     }
 }
 
