@@ -307,18 +307,15 @@ namespace UnityEngine
         }
 
         static string PathOf(GameObject g) => g.transform.parentT == null ? g.name : PathOf(g.transform.parentT.go) + "/" + g.name;
+        static IEnumerable<GameObject> Named(string name) => Drawn(roots).Where(g => { var p = PathOf(g); return p == name || p.EndsWith("/" + name); });
 
         /// <summary>The first active object whose name or path ends with the given name or path.</summary>
-        public static GameObject Find(string name)
-        {
-            return Drawn(roots).FirstOrDefault(g => { var p = PathOf(g); return p == name || p.EndsWith("/" + name); });
-        }
+        public static GameObject Find(string name) => Named(name).FirstOrDefault();
 
         /// <summary>Clicks the Button of the first active object named so; false when there is none.</summary>
         public static bool Click(string name)
         {
-            var b = Drawn(roots).Where(g => { var p = PathOf(g); return p == name || p.EndsWith("/" + name); })
-                .Select(g => g.GetComponent<UI.Button>()).FirstOrDefault(x => x != null && x.isActiveAndEnabled);
+            var b = Named(name).Select(g => g.GetComponent<UI.Button>()).FirstOrDefault(x => x != null && x.isActiveAndEnabled);
             if (b == null) return false;
             b.onClick.Invoke();
             Frame();

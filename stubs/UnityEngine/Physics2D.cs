@@ -43,7 +43,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
     }
 
     public struct RaycastHit2D
@@ -91,7 +90,7 @@ namespace UnityEngine
                 {
                     if (b.destroyed) continue;
                     b.transform.position += (Vector3)(b.velocity * (dt / n));
-                    foreach (var own in b.gameObject.GetComponentsInChildren<Collider2D>().Where(c => c.Live && c.gameObject == b.gameObject))
+                    foreach (var own in b.gameObject.components.OfType<Collider2D>().Where(c => c.Live).ToList())
                         foreach (var other in colliders)
                         {
                             if (other.gameObject == b.gameObject || !other.Live || !own.Live) continue;
@@ -123,7 +122,7 @@ namespace UnityEngine
         static void Send(GameObject to, Collider2D from)
         {
             if (to.destroyed || from.gameObject.destroyed) return;
-            var c = new Collision2D { gameObject = from.gameObject, collider = from };
+            var c = new Collision2D { gameObject = from.gameObject };
             foreach (var mb in to.components.OfType<MonoBehaviour>().Where(m => m.awakened && !m.destroyed).ToList())
                 Engine.Call(mb, "OnCollisionEnter2D", c);
         }

@@ -23,7 +23,6 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public float fillAmount = 1;
         public bool raycastTarget = true;
-        public RectTransform rectTransform => (RectTransform)transform;
         /// <summary>Placeholder sprites carry no size, so the rect keeps the size it has.</summary>
         public void SetNativeSize() { }
     }
@@ -46,7 +45,7 @@ namespace UnityEngine.UI
     /// content, and each LateUpdate after the content moved sends onValueChanged with the normalized position
     /// (0 shows the content's bottom, 1 its top).
     /// </summary>
-    public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler
     {
         public class ScrollRectEvent : Events.UnityEvent<Vector2> { }
         public RectTransform content;
@@ -71,7 +70,6 @@ namespace UnityEngine.UI
             lastPointer = e.position;
             content.localPosition += new Vector3(0, dy, 0);
         }
-        public void OnEndDrag(PointerEventData e) { }
 
         void LateUpdate()
         {
