@@ -225,8 +225,8 @@ public class GameData : MonoBehaviour
         {
             starCount += LevelDatas[i - 1].numStar;
         }
-        // Recomputed from current stars on every Init, then may be overwritten by the saved
-        // endless record loaded next.
+        // Recomputed from current stars on every Init; the saved endless record keeps only its
+        // stars and high score.
         if (starCount < data.limit)
         {
             data.locked = true;
@@ -393,10 +393,6 @@ public class GameData : MonoBehaviour
                 int id = int.Parse(value["id"].ToString());
                 Infinites[id].numStar = int.Parse(value["numStar"].ToString());
                 Infinites[id].highScore = int.Parse(value["highScore"].ToString());
-                if (!string.IsNullOrEmpty(value["locked"].ToString()))
-                {
-                    Infinites[id].locked = bool.Parse(value["locked"].ToString());
-                }
             }
         }
     }
