@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DG.Tweening;
-using Shadow.Hourglass;
 using UnityEngine;
 
 /// <summary>
@@ -22,7 +20,7 @@ public class BeadWheel : MonoBehaviour
     public List<Bead.BeadType> existTypes = new List<Bead.BeadType>();
 
     /// <summary>
-    /// The outermost beads, the ones GameControl checks against the walls.
+    /// The beads with a free neighbour cell (ring 2 or out), the ones GameControl checks against the walls.
     /// </summary>
     public List<Bead> dangerBeads = new List<Bead>();
 
@@ -40,7 +38,6 @@ public class BeadWheel : MonoBehaviour
     /// Angular velocity gained per unit of the impact's cross product (hit offset x shot velocity).
     /// </summary>
     public float impactSpin = 1.5f;
-    public float clearTime = 0.5f;
     public int scorePerBead = 10;
 
     bool enable = true;
@@ -139,6 +136,10 @@ public class BeadWheel : MonoBehaviour
     /// </summary>
     public void OnBeadCollision(Bead shot, Bead hit)
     {
+        if (shot.InWheel)
+        {
+            return;
+        }
         if (shot.Layer == 9 && hit.beadType == Bead.BeadType.skull)
         {
             GameControl.Instance.OnSkullCollider(hit);
@@ -233,6 +234,7 @@ public class BeadWheel : MonoBehaviour
     void Eliminate(List<Bead> group)
     {
         GameControl.Instance.isClear = true;
+        int flying = group.Count;
         foreach (var b in group)
         {
             RemoveBead(b);
@@ -255,14 +257,14 @@ public class BeadWheel : MonoBehaviour
             {
                 GameControl.Instance.AddScore(scorePerBead);
                 Destroy(star.gameObject);
+                if (--flying == 0)
+                {
+                    GameControl.Instance.OnClearEnd();
+                }
             });
             b.DropOut();
         }
         eliminateCount = group.Count + DropUnheld();
-        Timer.DelayToDo(this, () =>
-        {
-            GameControl.Instance.OnClearEnd();
-        }, clearTime);
     }
 
     /// <summary>
@@ -309,19 +311,22 @@ public class BeadWheel : MonoBehaviour
     public void CheckState()
     {
         existTypes.Clear();
-        int outer = 0;
         foreach (var b in beads.Values)
         {
             if (IsBubble(b) && !existTypes.Contains(b.beadType))
             {
                 existTypes.Add(b.beadType);
             }
-            outer = Mathf.Max(outer, b.point.Layer);
         }
         dangerBeads.Clear();
         foreach (var b in beads.Values)
         {
-            if (b.point.Layer == outer)
+            bool free = false;
+            foreach (var p in Around(b.point))
+            {
+                free |= p.Layer >= 2 && !beads.ContainsKey(p.Key);
+            }
+            if (free)
             {
                 dangerBeads.Add(b);
                 b.DoWarning();

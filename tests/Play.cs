@@ -147,14 +147,24 @@ static class Play
     }
 
     /// <summary>
-    /// A bead lands at the right wall's reach and the state check that follows each shot ends the round.
+    /// The wheel cell nearest the offset (x, y) from the wheel's centre, in canvas units, as the wheel is
+    /// turned now.
+    /// </summary>
+    public static Point Reach(float canvasX, float canvasY)
+    {
+        var local = Quaternion.Euler(0, 0, -BeadWheel.Instance.beadContent.eulerAngles.z) * new Vector3(canvasX, canvasY, 0);
+        int y = (int)Math.Round(local.y / (Bead.CollisionRadius * Mathf.Sqrt(3)));
+        int x = (int)Math.Round(local.x / Bead.CollisionRadius);
+        return new Point(x + (x + y) % 2, y);
+    }
+
+    /// <summary>
+    /// Adds a bead at the right wall's reach (a state injected by the test); the state check files it
+    /// among the danger beads and GameControl's danger check ends the round.
     /// </summary>
     public static Point LoseAtWall()
     {
-        var local = Quaternion.Euler(0, 0, -BeadWheel.Instance.beadContent.eulerAngles.z) * new Vector3(530, 0, 0);
-        int y = (int)Math.Round(local.y / (Bead.CollisionRadius * Mathf.Sqrt(3)));
-        int x = (int)Math.Round(local.x / Bead.CollisionRadius);
-        var far = new Point(x + (x + y) % 2, y);
+        var far = Reach(530, 0);
         BeadWheel.Instance.AddBead(far, Bead.BeadType.bubble_1);
         GameControl.Instance.CheckState();
         Engine.Wait(3);

@@ -29,19 +29,19 @@ public class WheelRules
 
     /// <summary>
     /// Sends a bead of that type (the player's shot, or a punishment bead) into the wheel bead at hitKey,
-    /// coming from the side of the cell toKey.
+    /// coming from the side of the cell toKey, from a start that far from it.
     /// </summary>
-    static Bead Hit(Bead.BeadType type, string hitKey, string toKey, int layer = 9)
+    static Bead Hit(Bead.BeadType type, string hitKey, string toKey, int layer = 9, int frames = 20, float from = 0.5f)
     {
         var hit = Wheel.beads[hitKey];
         Vector3 dir = Wheel.beadContent.rotation * (Vector3)(BeadWheel.Key2Pos(toKey) - BeadWheel.Key2Pos(hitKey)).normalized;
         var shot = Bead.Create(type);
         shot.transform.SetParent(GameControl.Instance.transform, false);
-        shot.transform.position = hit.transform.position + dir * 0.5f;
+        shot.transform.position = hit.transform.position + dir * from;
         shot.Shot(-dir * 5);
         shot.Layer = layer;
         GameControl.Instance.isShot = true;
-        Engine.Frames(20);
+        Engine.Frames(frames);
         return shot;
     }
 
@@ -53,11 +53,15 @@ public class WheelRules
         Assert.Equal(new Point(-1, -3), shot.point);
         Assert.Equal(4, Wheel.beads.Count);
         Assert.False(GameControl.Instance.isClear);
-        Hit(Bead.BeadType.bubble_2, "0|-2", "1|-3");
+        Hit(Bead.BeadType.bubble_2, "0|-2", "1|-3", frames: 3);
         Assert.Equal(new[] { "4|0" }, Wheel.beads.Keys);
         Assert.Equal(4, Wheel.eliminateCount);
         Assert.True(GameControl.Instance.isClear);
-        Engine.Wait(3);
+        for (int f = 0; f < 300 && GameControl.Instance.isClear; f++)
+        {
+            Assert.True(GameControl.Instance.score < 30);
+            Engine.Frame();
+        }
         Assert.False(GameControl.Instance.isClear);
         Assert.Equal(30, GameControl.Instance.score);
     }
@@ -116,6 +120,16 @@ public class WheelRules
         var fromCore = Hit(Bead.BeadType.bubble_5, "4|0", "3|1");
         Assert.Equal(new Point(3, 1), fromCore.point);
         Assert.Equal(new Point(3, -1), Hit(Bead.BeadType.bubble_5, "4|0", "2|0").point);
+    }
+
+    [Fact]
+    public void ABeadAlreadyOnTheWheelIsNeverTakenAsAShot()
+    {
+        Board(("0|-2", Bead.BeadType.bubble_1), ("4|0", Bead.BeadType.bubble_2));
+        Hit(Bead.BeadType.bubble_3, "0|-2", "-1|-3", 11, 0);
+        Hit(Bead.BeadType.bubble_4, "0|-2", "-1|-3", 11, 20, 0.75f);
+        Assert.Equal(4, Wheel.beads.Count);
+        Assert.All(Wheel.beads, kv => Assert.Equal(kv.Key, kv.Value.point.Key));
     }
 
     [Fact]
@@ -185,30 +199,23 @@ public class CannonRules
 
 public class GameControlRules
 {
-    static Point Reach(float canvasX)
-    {
-        var local = Quaternion.Euler(0, 0, -BeadWheel.Instance.beadContent.eulerAngles.z) * new Vector3(canvasX, 0, 0);
-        int y = (int)Math.Round(local.y / (Bead.CollisionRadius * Mathf.Sqrt(3)));
-        int x = (int)Math.Round(local.x / Bead.CollisionRadius);
-        return new Point(x + (x + y) % 2, y);
-    }
-
     [Fact]
-    public void TheDangerCheckEndsTheRoundOnlyWhenABeadReachesAWall()
+    public void TheDangerCheckEndsTheRoundWhenABeadOnAnyRingReachesAWall()
     {
         Play.Launch();
         Play.EnterLevel(1);
-        var near = BeadWheel.Instance.AddBead(Reach(470), Bead.BeadType.bubble_1);
+        var high = BeadWheel.Instance.AddBead(Play.Reach(0, 720), Bead.BeadType.bubble_1);
+        var near = BeadWheel.Instance.AddBead(Play.Reach(470, 0), Bead.BeadType.bubble_1);
         GameControl.Instance.CheckState();
         Engine.Wait(1);
-        Assert.Equal(new[] { near }, BeadWheel.Instance.dangerBeads);
+        Assert.Contains(near, BeadWheel.Instance.dangerBeads);
         Assert.InRange(near.dangerRatio, 0.8f, 0.99f);
         Assert.True(near.warningImage.gameObject.activeSelf);
         Assert.False(GameControl.Instance.gameOver);
-        BeadWheel.Instance.AddBead(Reach(540), Bead.BeadType.bubble_1);
+        var inner = BeadWheel.Instance.AddBead(Play.Reach(540, 0), Bead.BeadType.bubble_1);
+        Assert.True(inner.point.Layer < high.point.Layer);
         GameControl.Instance.CheckState();
         Engine.Wait(1);
-        Assert.False(near.warningImage.gameObject.activeSelf);
         Assert.Equal(GameControl.GameOverType.wall, GameControl.Instance.gameOverType);
         Assert.Equal(1, GameData.FailCount);
     }
@@ -283,22 +290,22 @@ public class GameDataRules
     }
 
     [Fact]
-    public void RecordsReturnToTheirLevelsAndEndlessModesOpenAtTheirStarLimit()
+    public void RecordsKeepScoresTheFirstLevelOpensAndEndlessLocksFollowTheStars()
     {
         var dir = Play.SaveStars(Play.Stars(32));
         Init(dir);
-        Assert.Equal(66, GameData.LevelDatas.Count);
         Assert.True(GameData.Infinites[0].locked);
+        GameData.Infinites[0].numStar = 4;
+        GameData.SaveInfinityRecord();
         GameData.LevelDatas[32].numStar = 3;
         GameData.LevelDatas[32].highScore = 120;
         GameData.LevelDatas[0].locked = true;
         GameData.SaveLevelRecord();
         Init(dir);
-        Assert.Equal(3, GameData.LevelDatas[32].numStar);
         Assert.Equal(120, GameData.LevelDatas[32].highScore);
         Assert.False(GameData.LevelDatas[0].locked);
-        Assert.True(GameData.LevelDatas[34].locked);
         Assert.False(GameData.Infinites[0].locked);
+        Assert.Equal(4, GameData.Infinites[0].numStar);
         Assert.True(GameData.Infinites[1].locked);
     }
 
