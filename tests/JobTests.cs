@@ -86,6 +86,7 @@ public class JobTests
         Engine.Wait(6);
         Assert.Contains("text=\"通过第1关了！\"", Play.Screen("settlement"));
         Assert.Contains("addStar (", Play.Screen("settlement"));
+        Assert.Contains("text=\"" + GameControl.Instance.score + "\"", Play.Screen("settlement/scores/score"));
         Assert.False(GameData.LevelDatas[1].locked);
         var record = File.ReadAllText(Path.Combine(Play.Data, "LevelRecord"));
         Assert.Contains("{\"id\":0,\"numStar\":3,", record);
@@ -249,7 +250,7 @@ public class JobTests
         Assert.Contains("image=hlddd/功能_0002_图层-66-拷贝.png", Play.Screen("sound/icon"));
         Play.Click("back");
         Engine.Wait(1);
-        Assert.NotNull(View<StartView>.Current);
+        Assert.Equal(120, View<StartView>.Current.beadContent.GetComponentsInChildren<Image>().Length);
         Assert.Null(View<SelectLevelView>.Current);
     }
 
