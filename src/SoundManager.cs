@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Sound clips by type, loaded from Resources/Sounds, and the sound switch kept in PlayerPrefs.
+/// Sound clips by type, loaded from Resources/Sounds, and the sound switch kept in PlayerPrefs, which sets
+/// the global volume (AudioListener.volume).
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
@@ -46,7 +47,11 @@ public class SoundManager : MonoBehaviour
     public static bool SoundState
     {
         get { return PlayerPrefs.GetInt("SoundState", 1) == 1; }
-        set { PlayerPrefs.SetInt("SoundState", value ? 1 : 0); }
+        set
+        {
+            PlayerPrefs.SetInt("SoundState", value ? 1 : 0);
+            AudioListener.volume = SoundValue;
+        }
     }
 
     public static float SoundValue

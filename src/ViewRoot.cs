@@ -31,6 +31,8 @@ public class ViewRoot : MonoBehaviour
     {
         Main = this;
         PrefabManager.Init();
+        // The saved sound switch sets the global volume from the start.
+        AudioListener.volume = SoundManager.SoundValue;
     }
 
     void Update()

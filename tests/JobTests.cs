@@ -245,6 +245,7 @@ public class JobTests
         Play.Launch(Play.Data);
         Assert.False(SoundManager.SoundState);
         Play.ToMap();
+        Assert.DoesNotContain("sound:", Play.Log.ToString());
         Play.Click("menu");
         Engine.Wait(1);
         Assert.Contains("image=hlddd/功能_0002_图层-66-拷贝.png", Play.Screen("sound/icon"));

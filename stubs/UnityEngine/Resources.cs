@@ -1,6 +1,7 @@
 // Stand-in for Unity's Resources folder and assets: TextAsset (NAME.json / NAME.txt), GameObject prefabs
-// (NAME.prefab, JSON as described in DESIGN.md), AudioClip and Sprite placeholders; also AudioSource,
-// ParticleSystem, Material and Rigidbody, which here only keep their values.
+// (NAME.prefab, JSON as described in DESIGN.md), AudioClip and Sprite placeholders; AudioSource, whose Play
+// prints "sound: NAME" while its own and AudioListener's volume are above 0; also ParticleSystem, Material and
+// Rigidbody, which here only keep their values.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,8 +37,14 @@ namespace UnityEngine
         public bool loop;
         public void Play()
         {
-            if (volume > 0 && clip != null) Console.WriteLine("sound: " + clip.name);
+            if (volume > 0 && AudioListener.volume > 0 && clip != null) Console.WriteLine("sound: " + clip.name);
         }
+    }
+
+    /// <summary>The global volume: every AudioSource is silent while it is 0.</summary>
+    public class AudioListener : Behaviour
+    {
+        public static float volume = 1;
     }
 
     /// <summary>Nothing is drawn, so playing an effect does nothing.</summary>
