@@ -91,7 +91,7 @@ public static class Program
                 case "click":
                     if (!Engine.Click(a[1]))
                     {
-                        output.WriteLine("error: no active button " + a[1]);
+                        output.WriteLine("error: no active button on the screen: " + a[1]);
                     }
                     break;
                 case "key":

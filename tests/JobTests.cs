@@ -58,9 +58,40 @@ public class JobTests
         Assert.Equal(0.7f, buttons[4].canvasGroup.alpha);
         Assert.Contains("text=\"还需要19  解锁\"", Play.Screen("unlockInfo"));
         Assert.Null(Engine.Find("lottery"));
-        buttons[4].GetComponent<Button>().onClick.Invoke();
-        Engine.Wait(1);
+        Play.TapLevel(4);
         Assert.NotNull(View<SelectLevelView>.Current);
+    }
+
+    [Fact]
+    public void DraggingTheMapBringsEachOpenLevelOntoTheScreenAndTheUnlockTextAtTheTop()
+    {
+        Play.Launch(Play.SaveStars(Play.Stars(9)));
+        Play.ToMap();
+        var view = View<SelectLevelView>.Current;
+        var bar = view.starBarGO.transform.position;
+        Func<Transform, float> screenY = t => t.position.y * ViewRoot.WorldScale + 960;
+        var seen = new System.Collections.Generic.HashSet<int>();
+        for (int i = 0; i < 5; i++)
+        {
+            foreach (var b in view.GetComponentsInChildren<LevelButton>())
+            {
+                Assert.InRange(screenY(b.transform), -200, 2120);
+                if (screenY(b.transform) > 0 && screenY(b.transform) < 1920)
+                {
+                    seen.Add(b.id);
+                }
+            }
+            Engine.Drag(540, 1500, 540, 1000);
+        }
+        Assert.Subset(seen, Enumerable.Range(1, 10).ToHashSet());
+        Assert.InRange(screenY(view.unlockInfoGO.transform), 0, 1920);
+        Assert.True(view.starBarGO.transform.position.y < bar.y);
+        while (!view.GetComponentsInChildren<LevelButton>().Any(b => b.id == 10 && screenY(b.transform) > 100))
+        {
+            Engine.Drag(540, 1000, 540, 1500);
+        }
+        Play.TapLevel(10);
+        Assert.Equal(10, GameControl.LevelID);
     }
 
     [Fact]
@@ -122,6 +153,7 @@ public class JobTests
         Engine.Wait(1);
         Assert.Equal(GameControl.GameOverType.skull, GameControl.Instance.gameOverType);
         Assert.Contains("text=\"豆 豆 撞 到 鬼 上 了\"", Play.Screen("GameFailedView"));
+        Engine.Wait(1);
         Play.Click("quit");
         Engine.Wait(1);
         Assert.NotNull(View<SelectLevelView>.Current);
@@ -260,8 +292,7 @@ public class JobTests
     {
         Play.Launch(Play.SaveStars(1));
         Play.ToMap();
-        View<SelectLevelView>.Current.GetComponentsInChildren<LevelButton>().First(b => b.id == 1).GetComponent<Button>().onClick.Invoke();
-        Engine.Wait(1);
+        Play.TapLevel(1);
         Assert.NotNull(View<TeachingInfoView>.Current);
         Assert.True(HandTip.Instance == null);
         Play.Click("close");
@@ -270,8 +301,8 @@ public class JobTests
 
         Play.Launch(Play.Data);
         Play.ToMap();
-        View<SelectLevelView>.Current.GetComponentsInChildren<LevelButton>().First(b => b.id == 2).GetComponent<Button>().onClick.Invoke();
-        Engine.Wait(2.5f);
+        Play.TapLevel(2);
+        Engine.Wait(1.5f);
         Assert.Null(View<TeachingInfoView>.Current);
         Assert.Contains("text=\"凑齐三个相同的球\\n可以消除\"", Play.Screen("PromptBox"));
     }

@@ -72,15 +72,22 @@ static class Play
         Engine.Wait(1);
     }
 
+    /// <summary>
+    /// Taps the map's button of that level where it is on the screen now.
+    /// </summary>
+    public static void TapLevel(int id)
+    {
+        var button = View<SelectLevelView>.Current.GetComponentsInChildren<LevelButton>().First(b => b.id == id);
+        Tap(button.transform.position * ViewRoot.WorldScale, 1);
+    }
+
     public static void EnterLevel(int id)
     {
         if (View<SelectLevelView>.Current == null)
         {
             ToMap();
         }
-        var button = View<SelectLevelView>.Current.GetComponentsInChildren<LevelButton>().First(b => b.id == id);
-        button.GetComponent<Button>().onClick.Invoke();
-        Engine.Wait(1);
+        TapLevel(id);
         if (View<TeachingInfoView>.Current != null)
         {
             Click("close");

@@ -291,10 +291,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The top touchable object at a screen point; nothing outside the screen.</summary>
         static GameObject RaycastTop(Vector2 screen)
         {
             Vector3 w = ScreenToWorld(screen);
             GameObject top = null;
+            if (screen.x < 0 || screen.y < 0 || screen.x > Screen.width || screen.y > Screen.height) return null;
             foreach (var g in Drawn(roots))
             {
                 var img = g.GetComponent<UI.Image>();
@@ -312,13 +314,18 @@ namespace UnityEngine
         /// <summary>The first active object whose name or path ends with the given name or path.</summary>
         public static GameObject Find(string name) => Named(name).FirstOrDefault();
 
-        /// <summary>Clicks the Button of the first active object named so; false when there is none.</summary>
+        /// <summary>
+        /// Taps the centre of the Button of the first active object named so; false when there is none or
+        /// it is not the top touchable object there on the screen.
+        /// </summary>
         public static bool Click(string name)
         {
             var b = Named(name).Select(g => g.GetComponent<UI.Button>()).FirstOrDefault(x => x != null && x.isActiveAndEnabled);
             if (b == null) return false;
-            b.onClick.Invoke();
-            Frame();
+            var p = WorldToScreen(b.transform.position);
+            if (Handler<UI.Button>(RaycastTop(p)) != b) return false;
+            Press(p.x, p.y);
+            Release(p.x, p.y);
             return true;
         }
 

@@ -43,7 +43,8 @@ namespace UnityEngine.UI
     /// <summary>
     /// Vertical scrolling of content (its sizeDelta.y high) in a viewport this object's height: a drag moves the
     /// content, and each LateUpdate after the content moved sends onValueChanged with the normalized position
-    /// (0 shows the content's bottom, 1 its top).
+    /// (0 shows the content's bottom, 1 its top). As for a top-anchored content in Unity, content.localPosition
+    /// is measured from the viewport's top edge (the content's parent sits there) to the content's bottom.
     /// </summary>
     public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler
     {
@@ -59,8 +60,8 @@ namespace UnityEngine.UI
 
         public float verticalNormalizedPosition
         {
-            get => (-Viewport / 2 - content.localPosition.y) / Range;
-            set => content.localPosition = new Vector3(content.localPosition.x, -Viewport / 2 - value * Range, content.localPosition.z);
+            get => (-Viewport - content.localPosition.y) / Range;
+            set => content.localPosition = new Vector3(content.localPosition.x, -Viewport - value * Range, content.localPosition.z);
         }
 
         public void OnBeginDrag(PointerEventData e) => lastPointer = e.position;
