@@ -30,7 +30,7 @@ public class Cannon : MonoBehaviour
 
     public void Init(LevelData level)
     {
-        FillDepot();
+        depot = level.punishmentUpperLimit;
         CheckState();
     }
 

@@ -50,16 +50,11 @@ public class ViewRoot : MonoBehaviour
     }
 
     /// <summary>
-    /// Goes back to the latest page of that kind in the history, or opens it when it is not there.
+    /// Goes back to the latest page of that kind in the history.
     /// </summary>
     public void ReturnTo(string info)
     {
         int i = history.LastIndexOf(info);
-        if (i < 0)
-        {
-            IntoView(info);
-            return;
-        }
         history.RemoveRange(i + 1, history.Count - i - 1);
         Open(info);
     }

@@ -19,8 +19,8 @@ public class ViewTransition : MonoBehaviour
     {
         var go = new GameObject("ViewTransition");
         go.transform.SetParent(ViewRoot.Main.transform, false);
-        ((RectTransform)go.transform).sizeDelta = ViewRoot.GameResolution;
         go.AddComponent<Image>().color = new Color(0, 0, 0, 1);
+        ((RectTransform)go.transform).sizeDelta = ViewRoot.GameResolution;
         var vt = go.AddComponent<ViewTransition>();
         vt.canvasGroup = go.AddComponent<CanvasGroup>();
         vt.canvasGroup.alpha = 0;

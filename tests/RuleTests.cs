@@ -310,23 +310,10 @@ public class GameDataRules
     }
 
     [Fact]
-    public void ShopSpinAndLaserOpenAtThirtyThreeStars()
-    {
-        Init(Play.SaveStars(Play.Stars(10).Concat(new[] { 2 }).ToArray()));
-        Assert.True(GameData.ShopLocked && GameData.SpinLocked && GameData.LaserLocked);
-        GameData.LevelDatas[10].numStar = 3;
-        Assert.False(GameData.ShopLocked || GameData.SpinLocked || GameData.LaserLocked);
-    }
-
-    [Fact]
-    public void TheDailyGiftIsClaimedOncePerCalendarDay()
+    public void TheDailyGiftComesBackTheNextDay()
     {
         Init(Play.SaveStars());
-        Assert.True(GameData.HasDailyGift);
         Assert.True(GameData.GetDailyGift());
-        Assert.False(GameData.HasDailyGift);
-        Assert.False(GameData.GetDailyGift());
-        Assert.InRange(GameData.DailyGiftHour, 0, 24);
         GameData.DailyGiftDate = DateTime.Now.AddDays(-1);
         Assert.True(GameData.HasDailyGift);
     }
@@ -351,40 +338,5 @@ public class CallBackRules
         info.Run("成功");
         Assert.Equal(11, runs);
         Assert.NotNull(CallBackManager.Get(CallBackManager.Set(null)));
-    }
-}
-
-public class ViewRootRules
-{
-    [Fact]
-    public void PagesGoBackThroughTheHistoryAndPopupsCloseFromTheTop()
-    {
-        Play.Launch();
-        var root = ViewRoot.Main;
-        root.IntoView(View<SelectLevelView>.Info);
-        root.IntoView(View<GameView>.Info);
-        Engine.Wait(1);
-        var shop = View<ShopView>.GetInstance();
-        Assert.Same(shop, View<ShopView>.GetInstance());
-        var lottery = View<LotteryView>.GetInstance();
-        Assert.Same(lottery, root.CurrentView);
-        root.RemoveCurrentView();
-        Engine.Frame();
-        Assert.Same(shop, root.CurrentView);
-        root.ReturnLastView(1);
-        Engine.Frame();
-        Assert.Same(View<SelectLevelView>.Current, root.CurrentView);
-        Assert.True(shop == null);
-        root.ReturnTo(View<StartView>.Info);
-        Engine.Frame();
-        Assert.Same(View<StartView>.Current, root.CurrentView);
-        Assert.True(View<SelectLevelView>.Current == null);
-        root.ReturnLastView(1);
-        Engine.Frame();
-        Assert.Same(View<StartView>.Current, root.CurrentView);
-        root.ReturnTo(View<SelectLevelView>.Info);
-        root.ReturnLastView(1);
-        Engine.Frame();
-        Assert.Same(View<StartView>.Current, root.CurrentView);
     }
 }

@@ -11,7 +11,7 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public delegate void DOSetter<T>(T pNewValue);
 
-    public enum Ease { Unset, Linear, InOutSine, OutElastic, InBack, OutBack, OutCirc, InOutCubic, OutQuad }
+    public enum Ease { Linear, InOutSine, OutElastic, InBack, OutBack, OutCirc, InOutCubic, OutQuad }
 
     public abstract class Tween
     {

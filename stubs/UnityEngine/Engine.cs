@@ -27,7 +27,7 @@ namespace UnityEngine
         /// <summary>Every exception a script threw while running (the stand-in logs it and goes on, as Unity does).</summary>
         public static readonly List<string> Errors = new List<string>();
         /// <summary>Pixels per world unit of the camera that shows the 1080 x 1920 screen.</summary>
-        public const float PixelsPerUnit = 100;
+        internal const float PixelsPerUnit = 100;
 
         internal static IEnumerable<T> Live<T>() => live.OfType<T>().ToList();
 
@@ -37,17 +37,12 @@ namespace UnityEngine
             c.awakened = true;
             live.Add(c);
             Call(c, "Awake");
-            if (c is Behaviour b && b.enabledValue && !c.destroyed && c.go.activeInHierarchy) Call(c, "OnEnable");
         }
 
         internal static void Activate(GameObject g)
         {
             if (!g.activeInHierarchy) return;
-            foreach (var c in g.components.ToList())
-            {
-                if (!c.awakened) Awaken(c);
-                else if (c is Behaviour b && b.enabledValue) Call(c, "OnEnable");
-            }
+            foreach (var c in g.components.ToList()) Awaken(c);
             foreach (Transform ch in g.transform) if (ch.go.activeSelfValue) Activate(ch.go);
         }
 
@@ -196,8 +191,8 @@ namespace UnityEngine
         public static void Wait(float seconds) => Frames((int)Math.Ceiling(seconds * 60 - 1e-4));
 
         /// <summary>Screen pixels (origin bottom left) to world units.</summary>
-        public static Vector2 ScreenToWorld(Vector2 p) => new Vector2((p.x - Screen.width / 2f) / PixelsPerUnit, (p.y - Screen.height / 2f) / PixelsPerUnit);
-        public static Vector2 WorldToScreen(Vector3 p) => new Vector2(p.x * PixelsPerUnit + Screen.width / 2f, p.y * PixelsPerUnit + Screen.height / 2f);
+        static Vector2 ScreenToWorld(Vector2 p) => new Vector2((p.x - Screen.width / 2f) / PixelsPerUnit, (p.y - Screen.height / 2f) / PixelsPerUnit);
+        static Vector2 WorldToScreen(Vector3 p) => new Vector2(p.x * PixelsPerUnit + Screen.width / 2f, p.y * PixelsPerUnit + Screen.height / 2f);
 
         static GameObject pressed;
         static bool dragging;
@@ -369,12 +364,12 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 1 / 60f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1;
+        public static float fixedDeltaTime => 0.02f;
+        public static float timeScale => 1;
         public static int frameCount { get; internal set; }
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Q, W, A, S, D, E, R }
+    public enum KeyCode { None, Escape, Q, W }
 
     public static class Input
     {

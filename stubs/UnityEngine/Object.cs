@@ -120,16 +120,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool enabledValue = true;
-        public bool enabled
-        {
-            get => enabledValue;
-            set
-            {
-                if (enabledValue == value) return;
-                enabledValue = value;
-                if (value && awakened && go.activeInHierarchy) Engine.Call(this, "OnEnable");
-            }
-        }
+        public bool enabled { get => enabledValue; set => enabledValue = value; }
         public bool isActiveAndEnabled => enabledValue && !destroyed && go.activeInHierarchy;
     }
 
@@ -162,8 +153,7 @@ namespace UnityEngine
         internal Quaternion lr = Quaternion.identity;
         internal Vector3 ls = Vector3.one;
 
-        public Transform parent { get => parentT; set => SetParent(value, true); }
-        public int childCount => children.Count;
+        public Transform parent => parentT;
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
@@ -198,7 +188,6 @@ namespace UnityEngine
         static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(D(a.x, b.x), D(a.y, b.y), D(a.z, b.z));
 
         public Vector3 localPosition { get => lp; set => lp = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
@@ -282,7 +271,7 @@ namespace UnityEngine
                 bool engine = type.Assembly == typeof(Object).Assembly;
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (!engine && !f.IsPublic) continue;
                     if (f.IsInitOnly) continue;
                     if (Convert(f.GetValue(from), f.FieldType, map, engine, out var v)) f.SetValue(to, v);
                 }
@@ -317,7 +306,4 @@ namespace UnityEngine
             return false;
         }
     }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
 }

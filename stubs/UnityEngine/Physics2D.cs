@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics: Rigidbody2D (velocity, gravity, forces), circle and box colliders, contact
+// Stand-in for Unity's 2D physics: Rigidbody2D (velocity, gravity, impulses), circle and box colliders, contact
 // messages (OnCollisionEnter2D) between the layer pairs of ProjectSettings/Physics2D.json, bounces off bodiless
 // boxes, and Physics2D.Raycast. Bodies move in sub-steps short enough not to pass through a bead or a wall.
 using System;
@@ -9,17 +9,13 @@ using LitJson;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float gravityScale = 1;
-        internal Vector2 force;
-        public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (mode == ForceMode2D.Impulse) velocity += f; else force += f;
-        }
+        public void AddForce(Vector2 f, ForceMode2D mode) => velocity += f;
     }
 
     public class Collider2D : Behaviour
@@ -80,7 +76,7 @@ namespace UnityEngine
         {
             Pairs(0, 0);
             var bodies = Engine.Live<Rigidbody2D>().Where(b => !b.destroyed && b.gameObject.activeInHierarchy).ToList();
-            foreach (var b in bodies) { b.velocity += (gravity * b.gravityScale + b.force) * dt; b.force = Vector2.zero; }
+            foreach (var b in bodies) { b.velocity += gravity * b.gravityScale * dt; }
             float fastest = bodies.Count == 0 ? 0 : bodies.Max(b => b.velocity.magnitude) * dt;
             int n = Math.Min(200, Math.Max(1, (int)Math.Ceiling(fastest / MaxStep)));
             for (int i = 0; i < n; i++)

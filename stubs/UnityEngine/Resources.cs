@@ -21,7 +21,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Sprite> placeholders = new Dictionary<string, Sprite>();
         /// <summary>A blank placeholder sprite with that name, one per name.</summary>
-        public static Sprite Placeholder(string key)
+        internal static Sprite Placeholder(string key)
         {
             if (!placeholders.TryGetValue(key, out var s)) placeholders[key] = s = new Sprite { name = key };
             return s;

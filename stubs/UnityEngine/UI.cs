@@ -30,7 +30,6 @@ namespace UnityEngine.UI
     public class Text : Behaviour
     {
         public string text;
-        public Color color = Color.white;
     }
 
     public class Button : Behaviour
