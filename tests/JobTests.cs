@@ -175,13 +175,17 @@ public class JobTests
         Assert.True(GameControl.Instance.isInfinity);
         Play.WaitWheel();
         var first = GameControl.Instance;
+        var type = Cannon.Instance.beads[0].beadType;
+        // The test leaves one pair of the cannon's colour on the wheel; the shot clears it.
         foreach (var b in BeadWheel.Instance.beads.Values.ToList())
         {
             BeadWheel.Instance.RemoveBead(b);
             b.DropOut();
         }
-        GameControl.Instance.CheckState();
-        Engine.Wait(2);
+        BeadWheel.Instance.AddBead(new Point(4, 0), type);
+        BeadWheel.Instance.AddBead(new Point(3, 1), type);
+        Play.ShootLowest();
+        Engine.Wait(1);
         Assert.Equal(1, GameData.Infinites[0].numStar);
         Assert.Contains("{\"id\":0,\"numStar\":1,", File.ReadAllText(Path.Combine(Play.Data, "InfinityRecord")));
         Assert.NotSame(first, GameControl.Instance);
