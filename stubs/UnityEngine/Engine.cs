@@ -289,9 +289,9 @@ namespace UnityEngine
         /// <summary>The top touchable object at a screen point; nothing outside the screen.</summary>
         static GameObject RaycastTop(Vector2 screen)
         {
+            if (screen.x < 0 || screen.y < 0 || screen.x > Screen.width || screen.y > Screen.height) return null;
             Vector3 w = ScreenToWorld(screen);
             GameObject top = null;
-            if (screen.x < 0 || screen.y < 0 || screen.x > Screen.width || screen.y > Screen.height) return null;
             foreach (var g in Drawn(roots))
             {
                 var img = g.GetComponent<UI.Image>();
