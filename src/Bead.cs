@@ -132,6 +132,8 @@ public class Bead : MonoBehaviour
         // a second drop.
         if (!Enable) return;
         Enable = false;
+        // An unfinished snap would still hand the bead to AnotherBeadWheel.
+        transform.DOKill();
         // Reparenting with world position kept lets the bead fall free of the spinning wheel.
         transform.SetParent(GameControl.Instance.transform, true);
 

@@ -63,6 +63,8 @@ public class WheelRules
         }
         Assert.False(GameControl.Instance.isClear);
         Assert.Equal(30, GameControl.Instance.score);
+        Engine.Wait(1);
+        Assert.False(AnotherBeadWheel.Instance.beads.ContainsKey("1|-3"));
     }
 
     [Fact]
