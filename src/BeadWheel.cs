@@ -175,6 +175,8 @@ public class BeadWheel : MonoBehaviour
         shot.point = cell;
         shot.transform.SetParent(beadContent, true);
         beads[cell.Key] = shot;
+        // A clear still under way may have left this cell's drawn bead in place.
+        AnotherBeadWheel.Instance.RemoveBead(cell);
         shot.InstallIn();
 
         var group = SameColour(shot);

@@ -19,6 +19,7 @@ public class WheelRules
             Wheel.RemoveBead(b);
             UnityEngine.Object.Destroy(b.gameObject);
         }
+        AnotherBeadWheel.Instance.Reset();
         foreach (var b in beads)
         {
             Wheel.AddBead(new Point(b.key), b.type);
@@ -131,6 +132,19 @@ public class WheelRules
         Hit(Bead.BeadType.bubble_4, "0|-2", "-1|-3", 11, 20, 0.75f);
         Assert.Equal(4, Wheel.beads.Count);
         Assert.All(Wheel.beads, kv => Assert.Equal(kv.Key, kv.Value.point.Key));
+    }
+
+    [Fact]
+    public void ABeadFiledAtACellAnUnfinishedClearEmptiedReplacesItsDrawnBead()
+    {
+        Board(Enumerable.Range(2, 9).Select(i => (i * 2 + "|0", i < 9 ? Bead.BeadType.bubble_1 : Bead.BeadType.bubble_2)).ToArray());
+        Wheel.rotateAnimation.angularVelocity = 0;
+        Engine.Wait(1);
+        Hit(Bead.BeadType.bubble_2, "20|0", "22|0", frames: 3);
+        Hit(Bead.BeadType.bubble_3, "16|0", "18|0", 11);
+        Engine.Wait(3);
+        Assert.Equal(8, Wheel.beads.Count);
+        Assert.Equal(8, AnotherBeadWheel.Instance.GetComponentsInChildren<AnotherBead>().Length);
     }
 
     [Fact]
