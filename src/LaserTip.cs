@@ -129,8 +129,8 @@ public class LaserTip : UnityEngine.MonoBehaviour
 				lengths.Add(UnityEngine.Vector2.Distance(origin, previous) * ViewRoot.WorldScale);
 			}
 			// Segments are stored in reverse: index 0 draws the path's last piece and the last
-			// part draws the first bounce.
-			for (int i = 0; i < lengths.Count; i++)
+			// part draws the first bounce; a path that ended early fills only the last parts.
+			for (int i = laserParts.Count - lengths.Count; i < laserParts.Count; i++)
 			{
 				int source = laserParts.Count - 1 - i;
 				laserParts[i].maxLength = lengths[source];
@@ -142,7 +142,7 @@ public class LaserTip : UnityEngine.MonoBehaviour
 			bool hitBead = false;
 			// The bead search walks the path from the start and cuts the guide at the first
 			// segment whose rays touch a bead.
-			for (int i = 0; i < laserParts.Count; i++)
+			for (int i = 0; i < points.Count; i++)
 			{
 				origin = points[i];
 				dir = dirs[i];

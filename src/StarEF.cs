@@ -149,7 +149,7 @@ public class StarEF : MonoBehaviour
         StartCoroutine(MyFunction.DelayDo(() =>
         {
             Ps.transform.localScale = Vector3.one * 2;
-            Ps.GetComponentInChildren<Transform>().localScale = Vector3.one * 2;
+            foreach (Transform child in Ps.transform) child.localScale = Vector3.one * 2;
             Ps.Play();
             transform.DOScale(Vector3.one * 1, 0.3f).SetEase(Ease.OutBack).OnComplete(()=> {
                 State = StarEF.state._state5;
